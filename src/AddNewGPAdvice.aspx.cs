@@ -1,0 +1,190 @@
+using System;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace WebScriptingStartup
+{
+    public partial class AddNewGPAdvice : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+
+        protected void btnAdviceSubmit_Click(object sender, EventArgs e)
+        {
+
+            string fn = fuAdvicePic.FileName;
+            string saveLocation = Server.MapPath("~/Files") + "/" + fn;
+            if (fuAdvicePic.HasFile)
+            {
+                if (!isImageFileName(fn))
+                {
+                    lblmsg.Text = "Please choose a picture file";
+                    return;
+                }
+                fuAdvicePic.SaveAs(saveLocation);
+            }
+
+            System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["dorledorConnectionString"].ConnectionString);
+            conn.Open();
+
+            System.Data.SqlClient.SqlCommand command = new System.Data.SqlClient.SqlCommand("insert into Articles(Title, Author, Date, Body, JPG, Animal) values(@Title, @Author, @Date, @Body, @JPG, @Animal)", conn);
+            string gpig = "Guinea Pig";
+            command.Parameters.AddWithValue("@Title", tbAdviceTitle.Text);
+            command.Parameters.AddWithValue("@Author", User.Identity.Name);
+            command.Parameters.AddWithValue("@Date", DateTime.Now);
+            command.Parameters.AddWithValue("@Body", tbAdviceText.Text);
+            command.Parameters.AddWithValue("@JPG", "Files/" + fn);
+            command.Parameters.AddWithValue("@Animal", gpig);
+
+            conn.Close();
+
+            //Add user's own tags to database's tags database
+            string[] tags = tbAddNewTag.Text.Split(new string[] { ", ", "," }, StringSplitOptions.None);
+
+            foreach (string tag in tags)
+            {
+                string lowerTag = tag.ToLower();
+
+                //Check length of tag
+                int minTagLength = 3;
+                int maxTagLength = 10;
+                int tagLength = lowerTag.Length;
+
+                //Check so the tag has more than the required length.
+                if (tagLength < minTagLength && tagLength > 0)
+                {
+                    lblmsg.Text = "Please add a tag with "+ minTagLength+ " or more characters";
+                    return;
+                }
+                //Check so the tag do not have too many characters, so it won't look weird.
+                else if (tagLength > maxTagLength)
+                {
+                    lblmsg.Text = "Please keep your tag below " + maxTagLength + " characters";
+                    return;
+                }
+                else
+                {
+                    conn.Open();
+                    if (lowerTag.Length > 0)
+                    {
+                        int id = getIdForTag(lowerTag, conn);
+                        int adviceId = getNextAdviceId(conn);
+                        if (id > 0)
+                        {
+                            connectTagAndAdvice(id, adviceId, conn);
+                        }
+                        else
+                        {
+                            int tagId = addTagToDB(lowerTag, conn);
+                            connectTagAndAdvice(tagId, adviceId, conn);
+                        }
+                    }
+                    conn.Close();
+                }
+            }
+
+            //Add the selected tags to the Junction Database
+            for (int i = 0; i < cbTags.Items.Count; i++)
+            {
+                conn.Open();
+                if (cbTags.Items[i].Selected)
+                {
+                    int tagId = Convert.ToInt16(cbTags.Items[i].Value);
+                    int adviceId = getNextAdviceId(conn);
+
+                    connectTagAndAdvice(tagId, adviceId, conn);
+
+                }
+                conn.Close();
+            }
+
+            try
+            {
+                conn.Open();
+                command.ExecuteNonQuery();
+            }
+
+            catch (Exception ex)
+            {
+                lblmsg.Text = "Error: " + ex.Message;
+                conn.Close();
+            }
+            conn.Close();
+            Response.Redirect("../GPCareAdvice.aspx");
+        }
+
+        private static bool isImageFileName(string fileName)
+        {
+            string mimeType = MimeMapping.GetMimeMapping(fileName);
+            return mimeType != null && mimeType.StartsWith("image/", StringComparison.OrdinalIgnoreCase);
+        }
+
+
+        protected int getIdForTag(string tagName, System.Data.SqlClient.SqlConnection conn)
+        {
+            int tagId = -1;
+
+            //Use the TagName to check the id for the specified tag.
+            System.Data.SqlClient.SqlCommand command = new System.Data.SqlClient.SqlCommand("SELECT Id from Tags WHERE TagName=@TagName", conn);
+            command.Parameters.AddWithValue("@TagName", tagName);
+            System.Data.SqlClient.SqlDataReader reader = command.ExecuteReader();
+
+
+            //Check if there is any tag with the specified tagName, if so it reads the data and then return's it's id
+            if(reader.HasRows)
+            {
+                reader.Read();
+                tagId = Convert.ToInt16(reader["Id"]);
+            }
+
+            reader.Close();
+
+            //if no tag with the name tagName exists the function returns -1 without doing anything.
+
+            return tagId;
+        }
+
+        //Connect the specified tag with the specified Advice
+        protected void connectTagAndAdvice(int tagId, int adviceId, System.Data.SqlClient.SqlConnection conn)
+        {
+            System.Data.SqlClient.SqlCommand adviceCommand = new System.Data.SqlClient.SqlCommand("INSERT into TagAdviceJunction (Tag_FKid, Advice_FKid) VALUES (@Tag_FKid, @Advice_FKid)", conn);
+            adviceCommand.Parameters.AddWithValue("@Tag_FKid", tagId);
+            adviceCommand.Parameters.AddWithValue("@Advice_FKid", adviceId);
+            adviceCommand.ExecuteNonQuery();
+        }
+
+        //Get the next advice id for the database, usefull when the specified tag will need to connect to the new advice row.
+        protected int getNextAdviceId(System.Data.SqlClient.SqlConnection conn)
+        {
+            System.Data.SqlClient.SqlCommand command = new System.Data.SqlClient.SqlCommand("SELECT Top 1 Id FROM Articles ORDER BY Id DESC", conn);
+            System.Data.SqlClient.SqlDataReader reader = command.ExecuteReader();
+            reader.Read();
+            int id = Convert.ToInt16(reader["Id"]) + 1;
+            reader.Close();
+
+            return id;
+        }
+
+        //Function only called when a user's own tag needs to be added to the tag database, returns the id of the user's tag.
+        protected int addTagToDB(string tag, System.Data.SqlClient.SqlConnection conn)
+        {
+            string ani = "Guinea Pig";
+            System.Data.SqlClient.SqlCommand addTagToDBcommand = new System.Data.SqlClient.SqlCommand("INSERT into Tags (tagName, Animal) VALUES (@tagName, @Animal)", conn);
+            addTagToDBcommand.Parameters.AddWithValue("@tagName", tag);
+            addTagToDBcommand.Parameters.AddWithValue("@Animal", ani);
+            addTagToDBcommand.ExecuteNonQuery();
+
+            System.Data.SqlClient.SqlCommand recentAddedTagIdCommand = new System.Data.SqlClient.SqlCommand("SELECT Top 1 Id FROM Tags ORDER BY Id DESC", conn);
+            System.Data.SqlClient.SqlDataReader reader = recentAddedTagIdCommand.ExecuteReader();
+            reader.Read();
+            Int16 id = Convert.ToInt16(reader["Id"]);
+            reader.Close();
+
+            return id;
+        }
+    }
+}

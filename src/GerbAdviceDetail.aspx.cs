@@ -1,0 +1,268 @@
+using System;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.Web;
+using System.Linq;
+using System.Web.UI;
+
+namespace WebScriptingStartup
+{
+    public partial class GerbAdviceDetail : System.Web.UI.Page
+    {
+        /// <summary>
+        /// Nothing runs on load; the page content comes from the data source controls in the
+        /// markup.
+        /// </summary>
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+
+        /// <summary>
+        /// Saves a comment tagged as a gerbil comment and links it to the article named in the
+        /// query string, then reloads the same article.
+        /// </summary>
+        protected void btnCommentSubmit_Click(object sender, EventArgs e)
+        {
+            SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["dbas15aicConnectionString"].ConnectionString);
+            conn.Open();
+
+            SqlCommand insComment = new SqlCommand("insert into Comments(ComAuthor, Comment, Date, Animal) values(@ComAuthor, @Comment, @Date, @Animal)", conn);
+
+            string animal = "Gerbil";
+
+            insComment.Parameters.AddWithValue("@ComAuthor", tbCommentName.Text);
+            insComment.Parameters.AddWithValue("@Comment", tbCommentText.Text);
+            insComment.Parameters.AddWithValue("@Date", DateTime.Now);
+            insComment.Parameters.AddWithValue("@Animal", animal);
+            insComment.ExecuteNonQuery();
+
+            // The comment must already be inserted here, because its id is taken as the highest Id
+            // in Comments.
+            int newCommentId = getLastIdForComment(conn);
+            // The article id comes from the query string, so it matches the id used in the
+            // redirect below.
+            int adviceId = getIdForAdvice();
+
+            // The junction row is what shows the comment under this article; the Comments row
+            // alone does not.
+            connectCommentAndAdvice(newCommentId, adviceId, conn);
+
+            conn.Close();
+
+            try
+            {
+
+                conn.Open();
+
+            }
+            catch (Exception ex)
+            {
+
+                lblmsg.Text = "Error: " + ex.Message;
+
+                conn.Close();
+            }
+
+            // Sending the query string back with the article id keeps getIdForAdvice working on
+            // the reloaded page.
+            Response.Redirect("GerbAdviceDetail.aspx?AdviceId=" + adviceId);
+        }
+
+        /// <summary>
+        /// Returns the largest Id in Comments, which the caller treats as the id of the row it has
+        /// just inserted.
+        /// </summary>
+        protected int getLastIdForComment(SqlConnection conn)
+        {
+            SqlCommand cmd = new SqlCommand("SELECT Top 1 Id FROM Comments ORDER BY Id DESC", conn);
+
+            SqlDataReader dr = cmd.ExecuteReader();
+            //read one field - last id
+            dr.Read();
+
+            Int16 id = Convert.ToInt16(dr["Id"]);
+            //close reader
+            dr.Close();
+
+            return id;
+        }
+
+        /// <summary>
+        /// The query is expected to look like "?AdviceId=42"; dropping the first 10 characters
+        /// leaves "42". A shorter query or extra parameters make Remove or int.Parse throw.
+        /// </summary>
+        protected int getIdForAdvice()
+        {
+            //Get the ID of the article being viewed so that we can add links
+            return int.Parse(System.Web.HttpContext.Current.Request.Url.Query.ToString().Remove(0, 10));
+        }
+
+        protected void connectCommentAndAdvice(int commentId, int adviceId, SqlConnection conn)
+        {
+            SqlCommand insJunction = new SqlCommand("INSERT into CommentAdviceJunction (Comment_FKid, Advice_FKid) VALUES (@Comment_FKid, @Advice_FKid)", conn);
+            insJunction.Parameters.AddWithValue("@Comment_FKid", commentId);
+            insJunction.Parameters.AddWithValue("@Advice_FKid", adviceId);
+            insJunction.ExecuteNonQuery();
+        }
+
+        /// <summary>
+        /// Adds one or more comma-separated tags to the current article, reusing an existing tag
+        /// row when the name already exists.
+        /// </summary>
+        protected void btnAddTag_Click(object sender, EventArgs e)
+        {
+            //Create database connection
+            SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["dbas15aicConnectionString"].ConnectionString);
+
+            //Create the insert sql command with paramereterisation (to prevent sql injection)
+            SqlCommand cmdInsert = new SqlCommand("insert into Articles(Title, Author, Date, Body, JPG, Animal) values(@Title, @Author, @Date, @Body, @JPG, @Animal)", conn);
+
+            int adviceId = getIdForAdvice();
+
+            // ", " comes before "," so "diet, cage" splits into "diet" and "cage" with no leading
+            // space. Empty entries are kept, so "a,,b" gives an empty string, which is skipped
+            // below.
+            foreach (string str in tbAddNewTag.Text.Split(new string[] { ", ", "," }, StringSplitOptions.None))
+            {
+                
+                // Tags are stored in lower case so "Diet" and "diet" find the same row.
+                string newTagName = str.ToLower();
+
+                int minChar = 3;
+                int maxChar = 10;
+
+                int chars = newTagName.Length;
+
+                // Lengths 1 and 2 stop the whole request. Tags from earlier entries in the list
+                // are already saved by then.
+                if (chars < minChar)
+                {
+                    if (chars > 0)
+                    {
+                        lblmsg.Text = "Please add a tag with " + minChar + " or more characters";
+                        return;
+                    }
+                }
+
+                else if (chars > maxChar)
+                {
+                    lblmsg.Text = "Please keep your tag below " + maxChar + " characters";
+                    return;
+                }
+
+                conn.Open();
+
+                // An empty entry, such as one from a trailing comma, is not saved and not
+                // reported.
+                if (newTagName.Length > 0)
+                {
+                    //check to see if tag already exists in DB. If so, don't add it.
+
+                    int previousTagId = getIdForTag(newTagName, conn);
+
+                    // getIdForTag returns -1 when no tag has this name.
+                    if (previousTagId > 0)
+                    {
+                        connectTagAndAdvice(previousTagId, adviceId, conn);
+                    }
+                    else
+                    {
+                        int tag_Id = addTagToDB(newTagName, conn);
+                        connectTagAndAdvice(tag_Id, adviceId, conn);
+                    }
+                }
+                conn.Close();
+            }
+            //Execute the insert command
+            try
+            {
+                conn.Open();
+                cmdInsert.ExecuteNonQuery();
+            }
+            catch (Exception E)
+            {
+                lblmsg.Text = "Error: " + E.Message;
+                conn.Close();
+            }
+            Response.Redirect("GerbAdviceDetail.aspx?AdviceId=" + adviceId);
+        }
+
+        /// <summary>
+        /// Returns the Id of the first tag whose name matches, or -1 when there is none.
+        /// </summary>
+        protected int getIdForTag(String tagName, SqlConnection conn)
+        {
+            int tagId = -1;
+            //This should select ID from tags where tagName is equal to the string in the tag adding textbox
+            SqlCommand cmd = new SqlCommand("SELECT Id from Tags WHERE TagName=@TagName", conn);
+
+            cmd.Parameters.AddWithValue("@TagName", tagName);
+            SqlDataReader dr = cmd.ExecuteReader();
+
+            if (dr.HasRows)
+            {
+                dr.Read();
+                tagId = Convert.ToInt16(dr["Id"]);
+            }
+            dr.Close();
+
+            return tagId;
+        }
+
+        protected void connectTagAndAdvice(int tagId, int adviceId, SqlConnection conn)
+        {
+            // This should insert
+            SqlCommand insJunction = new SqlCommand("INSERT into TagAdviceJunction (Tag_FKid, Advice_FKid) VALUES (@Tag_FKid, @Advice_FKid)", conn);
+            insJunction.Parameters.AddWithValue("@Tag_FKid", tagId);
+            insJunction.Parameters.AddWithValue("@Advice_FKid", adviceId);
+            insJunction.ExecuteNonQuery();
+        }
+
+        /// <summary>
+        /// Returns one more than the highest article Id, for example 41 when the highest is 40.
+        /// </summary>
+        protected int getNextAdviceId(SqlConnection conn)
+        {
+            SqlCommand cmd = new SqlCommand("SELECT Top 1 Id FROM Articles ORDER BY Id DESC", conn);
+
+            SqlDataReader dr = cmd.ExecuteReader();
+            //read one field - last id
+            dr.Read();
+
+            int id = Convert.ToInt16(dr["Id"]) + 1;
+            //close reader
+            dr.Close();
+
+            return id;
+        }
+
+        /// <summary>
+        /// Inserts a gerbil tag and returns its id, taken as the highest Id in Tags right after the
+        /// insert.
+        /// </summary>
+        protected int addTagToDB(string tag, SqlConnection conn)
+        {
+            string animal = "Gerbil";
+            SqlCommand newTag = new SqlCommand("INSERT into Tags (tagName, Animal) VALUES (@tagName, @Animal)", conn);
+            newTag.Parameters.AddWithValue("@tagName", tag);
+            newTag.Parameters.AddWithValue("@Animal", animal);
+            newTag.ExecuteNonQuery();
+
+            //Get tag Id
+
+            SqlCommand cmd = new SqlCommand("SELECT Top 1 Id FROM Tags ORDER BY Id DESC", conn);
+
+            SqlDataReader dr = cmd.ExecuteReader();
+            //read one field - last id
+            dr.Read();
+
+            Int16 id = Convert.ToInt16(dr["Id"]);
+            //close reader
+            dr.Close();
+
+            return id;
+        }
+
+    }
+}
