@@ -20,7 +20,8 @@ public class Browser
 
     public string Html { get; private set; } = "";
 
-    public Task<string> Get(string path) => Send(new HttpRequestMessage(HttpMethod.Get, new Uri(Url, path)));
+    /// <summary>Gets a page by its path from the site root.</summary>
+    public Task<string> Get(string path) => Send(new HttpRequestMessage(HttpMethod.Get, path.TrimStart('/')));
 
     /// <summary>Posts the current page's form as if <paramref name="button"/> were clicked.</summary>
     public Task<string> Post(string button, Dictionary<string, string>? fields = null, (string Field, string FileName, byte[] Content)? file = null)

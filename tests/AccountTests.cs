@@ -1,0 +1,69 @@
+namespace WebScriptingStartup.Tests;
+
+public class AccountTests
+{
+    public const string Password = "Secret1!";
+
+    /// <summary>Registers a new account, which signs the browser in.</summary>
+    public static async Task<(Browser Browser, string Email)> Register()
+    {
+        var browser = new Browser();
+        string email = Browser.UniqueName(8) + "@example.com";
+        await browser.Get("Account/Register.aspx");
+        await browser.Post("CreateUser", new() { ["Email"] = email, ["Password"] = Password });
+        return (browser, email);
+    }
+
+    private static async Task<string> LogIn(Browser browser, string email, string password)
+    {
+        await browser.Get("Account/Login.aspx");
+        return await browser.Post("LogIn", new() { ["Email"] = email, ["Password"] = password });
+    }
+
+    [Fact]
+    public async Task RegisteringSignsIn()
+    {
+        var (browser, email) = await Register();
+        Assert.EndsWith("/Default.aspx", browser.Url.AbsolutePath);
+        Assert.Contains("Signed in as " + email, browser.Html);
+    }
+
+    [Theory]
+    [InlineData("secret1!", "Passwords must have at least one uppercase ('A'-'Z').")]
+    [InlineData("Secret!!", "Passwords must have at least one digit ('0'-'9').")]
+    [InlineData("Sec1!", "Passwords must be at least 6 characters.")]
+    public async Task APasswordThatBreaksARuleIsRefused(string password, string message)
+    {
+        var browser = new Browser();
+        await browser.Get("Account/Register.aspx");
+        string page = await browser.Post("CreateUser", new() { ["Email"] = Browser.UniqueName(8) + "@example.com", ["Password"] = password });
+        Assert.Contains(message, page);
+        Assert.DoesNotContain("Signed in as", await browser.Get("Default.aspx"));
+    }
+
+    [Fact]
+    public async Task AnEmailAlreadyRegisteredIsRefused()
+    {
+        var (_, email) = await Register();
+        var browser = new Browser();
+        await browser.Get("Account/Register.aspx");
+        string page = await browser.Post("CreateUser", new() { ["Email"] = email, ["Password"] = Password });
+        Assert.Contains($"{email} is already taken.", page);
+        Assert.DoesNotContain("Signed in as", await browser.Get("Default.aspx"));
+    }
+
+    [Fact]
+    public async Task AWrongPasswordIsRefusedAndFiveLockTheAccount()
+    {
+        var (_, email) = await Register();
+        var browser = new Browser();
+        Assert.Contains("Invalid login attempt", await LogIn(browser, email, "Wrong1!x"));
+        Assert.Contains("Signed in as " + email, await LogIn(browser, email, Password));
+
+        browser = new Browser();
+        for (int i = 0; i < 5; i++)
+            await LogIn(browser, email, "Wrong1!x");
+        Assert.Contains("locked out", await LogIn(browser, email, Password));
+        Assert.DoesNotContain("Signed in as", await browser.Get("Default.aspx"));
+    }
+}
