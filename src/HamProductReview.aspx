@@ -1,0 +1,30 @@
+<%@ Page Title="Hamster products" Language="C#" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title>Hamster products</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <p><a href="Default.aspx">Home</a></p>
+        <h1>Hamster products</h1>
+        <asp:SqlDataSource ID="SqlDataSource1" runat="server" ConnectionString="<%$ ConnectionStrings:dorledorConnectionString %>"
+            SelectCommand="SELECT Products.Id, Products.ProdName, Products.Supplier, Products.Price, Products.Picture, (SELECT AVG(Ratings.Rating) FROM Ratings WHERE Ratings.fk_Product = Products.Id) AS AvgRating FROM Products WHERE Products.Animal = 'Hamster' ORDER BY Products.Id" />
+        <asp:Repeater ID="Repeater1" runat="server" DataSourceID="SqlDataSource1">
+            <HeaderTemplate><table><tr><th>Product</th><th>Supplier</th><th>Price</th><th>Picture</th><th>Rating</th><th></th></tr></HeaderTemplate>
+            <ItemTemplate>
+                <tr class="product">
+                    <td><%# Eval("ProdName") %></td>
+                    <td><%# Eval("Supplier") %></td>
+                    <td><%# Eval("Price") %></td>
+                    <td><img src="<%# Eval("Picture") %>" alt="" width="80" /></td>
+                    <td><span id="rating<%# Eval("Id") %>"><%# Eval("AvgRating", "{0:0.0}") %></span> <span class="stars" data-item="<%# Eval("Id") %>"></span></td>
+                    <td><a href="Members/editHamProduct.aspx?ProdId=<%# Eval("Id") %>">Rate</a></td>
+                </tr>
+            </ItemTemplate>
+            <FooterTemplate></table></FooterTemplate>
+        </asp:Repeater>
+    </form>
+    <%: Scripts.Render("~/bundles/WebFormsJs") %>
+</body>
+</html>
