@@ -237,7 +237,7 @@ namespace WebScriptingStartup
         /// </summary>
         protected int addTagToDB(string tag, SqlConnection conn)
         {
-            string animal = "GuineaPig";
+            string animal = "Guinea Pig";
             SqlCommand newTag = new SqlCommand("INSERT into Tags (tagName, Animal) VALUES (@tagName, @Animal)", conn);
             newTag.Parameters.AddWithValue("@tagName", tag);
             newTag.Parameters.AddWithValue("@Animal", animal);
