@@ -34,8 +34,6 @@ namespace Microsoft.AspNet.Identity.EntityFramework
         {
         }
 
-        public virtual IDbSet<TUser> Users { get; set; }
-
         protected override void OnModelCreating(DbModelBuilder modelBuilder)
         {
             modelBuilder.Entity<TUser>().ToTable("AspNetUsers");

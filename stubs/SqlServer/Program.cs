@@ -93,11 +93,12 @@ class Session(TcpClient client, string connectionString)
                 }
             }
         }
-        catch (EndOfStreamException)
-        {
-        }
         catch (IOException)
         {
+        }
+        catch (Exception e)
+        {
+            Console.Error.WriteLine("connection closed: " + e.Message);
         }
         finally
         {
