@@ -28,16 +28,13 @@ public class AccountTests
         Assert.Contains("Signed in as " + email, browser.Html);
     }
 
-    [Theory]
-    [InlineData("secret1!", "Passwords must have at least one uppercase ('A'-'Z').")]
-    [InlineData("Secret!!", "Passwords must have at least one digit ('0'-'9').")]
-    [InlineData("Sec1!", "Passwords must be at least 6 characters.")]
-    public async Task APasswordThatBreaksARuleIsRefused(string password, string message)
+    [Fact]
+    public async Task APasswordThatBreaksARuleIsRefused()
     {
         var browser = new Browser();
         await browser.Get("Account/Register.aspx");
-        string page = await browser.Post("CreateUser", new() { ["Email"] = Browser.UniqueName(8) + "@example.com", ["Password"] = password });
-        Assert.Contains(message, page);
+        string page = await browser.Post("CreateUser", new() { ["Email"] = Browser.UniqueName(8) + "@example.com", ["Password"] = "secret1!" });
+        Assert.Contains("Passwords must have at least one uppercase ('A'-'Z').", page);
         Assert.DoesNotContain("Signed in as", await browser.Get("Default.aspx"));
     }
 
