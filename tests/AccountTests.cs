@@ -5,10 +5,10 @@ public class AccountTests
     public const string Password = "Secret1!";
 
     /// <summary>Registers a new account, which signs the browser in.</summary>
-    public static async Task<(Browser Browser, string Email)> Register()
+    public static async Task<(Browser Browser, string Email)> Register(string? email = null)
     {
         var browser = new Browser();
-        string email = Browser.UniqueName(8) + "@example.com";
+        email ??= Browser.UniqueName(8) + "@example.com";
         await browser.Get("Account/Register.aspx");
         await browser.Post("CreateUser", new() { ["Email"] = email, ["Password"] = Password });
         return (browser, email);
@@ -62,5 +62,12 @@ public class AccountTests
             await LogIn(browser, email, "Wrong1!x");
         Assert.Contains("locked out", await LogIn(browser, email, Password));
         Assert.DoesNotContain("Signed in as", await browser.Get("Default.aspx"));
+    }
+
+    [Fact]
+    public async Task TheEmailSignsInWhateverItsCase()
+    {
+        var (_, email) = await Register("Name" + Browser.UniqueName(8) + "@Example.com");
+        Assert.Contains("Signed in as", await LogIn(new Browser(), email.ToLowerInvariant(), Password));
     }
 }

@@ -2,6 +2,9 @@ using System.Net;
 using System.Net.Http.Headers;
 using System.Text.RegularExpressions;
 
+// The site takes the highest Id as the row it has just inserted, so tests must not write at the same time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace WebScriptingStartup.Tests;
 
 /// <summary>

@@ -5,13 +5,13 @@ namespace WebScriptingStartup.Tests;
 public class ProductTests
 {
     /// <summary>Adds a guinea-pig product through GPProductReview; returns its name and id.</summary>
-    private static async Task<(string Name, string Id)> AddGuineaPigProduct(Browser browser)
+    private static async Task<(string Name, string Id)> AddGuineaPigProduct(Browser browser, string price = "12.5")
     {
         string name = "Product " + Browser.UniqueName(8);
         await browser.Get("GPProductReview.aspx");
         string page = await browser.Post("insertButton", new()
         {
-            ["tbInsertProdName"] = name, ["tbInsertSupplier"] = "Test shop", ["tbInsertPrice"] = "12.5", ["tbInsertPicture"] = "",
+            ["tbInsertProdName"] = name, ["tbInsertSupplier"] = "Test shop", ["tbInsertPrice"] = price, ["tbInsertPicture"] = "",
         });
         return (name, Regex.Match(page, $"{name}</td>.*?data-item=\"(\\d+)\"", RegexOptions.Singleline).Groups[1].Value);
     }
@@ -26,6 +26,15 @@ public class ProductTests
         Assert.NotEqual("", id);
         Assert.DoesNotContain(name, await browser.Get("GerbProductReview.aspx"));
         Assert.DoesNotContain("insertButton", await new Browser().Get("GPProductReview.aspx"));
+    }
+
+    [Fact]
+    public async Task APriceThatIsNotANumberIsRefused()
+    {
+        var (browser, _) = await AccountTests.Register();
+        var (name, _) = await AddGuineaPigProduct(browser, "abc");
+        Assert.DoesNotContain(name, browser.Html);
+        Assert.Contains("Hay rack", await new Browser().Get("GPProductReview.aspx"));
     }
 
     [Fact]

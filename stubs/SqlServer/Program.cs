@@ -37,6 +37,7 @@ static class Sql
         sql = Regex.Replace(sql, @"\bINSERT\s+(?!INTO\b)", "INSERT INTO ", RegexOptions.IgnoreCase);
         sql = Regex.Replace(sql, @"\bint\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)", "INTEGER", RegexOptions.IgnoreCase);
         sql = Regex.Replace(sql, @"\(\s*max\s*\)", "", RegexOptions.IgnoreCase);
+        sql = Regex.Replace(sql, @"\bCREATE\s+TABLE\s+(\w+)[^;]*", table => Columns(table.Groups[1].Value, table.Value), RegexOptions.IgnoreCase);
         Match top = Regex.Match(sql, @"\bTOP\s*(\(\s*(\d+)\s*\)|(\d+))", RegexOptions.IgnoreCase);
         if (top.Success)
         {
@@ -44,6 +45,26 @@ static class Sql
             sql = sql.Remove(top.Index, top.Length).TrimEnd().TrimEnd(';') + " LIMIT " + count;
         }
         return sql;
+    }
+
+    /// <summary>
+    /// Types a table's columns as SQL Server does: text compares and sorts without regard to case; a value that
+    /// does not convert to a numeric or datetime column is refused, and a blank one stores 0 in a numeric column.
+    /// </summary>
+    static string Columns(string table, string create)
+    {
+        var triggers = new StringBuilder();
+        string columns = Regex.Replace(create, @"(?<=[(,]\s*)(\w+)\s+(\w+)(\s*\(\s*\d+\s*\))?", column =>
+        {
+            string name = column.Groups[1].Value, type = column.Groups[2].Value.ToLowerInvariant();
+            if (type.EndsWith("char")) return column.Value + " COLLATE NOCASE";
+            if (type == "datetime") return $"{column.Value} CONSTRAINT [{type}] CHECK ({name} IS NULL OR julianday({name}) IS NOT NULL)";
+            if (type is not ("int" or "bigint" or "float" or "real" or "bit")) return column.Value;
+            foreach (string change in new[] { "INSERT", "UPDATE OF " + name })
+                triggers.Append($";\nCREATE TRIGGER [{table}_{name}_{triggers.Length}] AFTER {change} ON {table} WHEN trim(NEW.{name}) = '' BEGIN UPDATE {table} SET {name} = 0 WHERE rowid = NEW.rowid; END");
+            return $"{column.Value} CONSTRAINT [{type}] CHECK (typeof({name}) IN ('integer', 'real', 'null') OR trim({name}) = '')";
+        }, RegexOptions.IgnoreCase);
+        return columns + triggers;
     }
 
     /// <summary>The first @variable outside string literals that is neither a parameter nor declared.</summary>
@@ -277,6 +298,10 @@ class Session(TcpClient client, string connectionString)
             while (reader.NextResult());
             if (!sentResult || reader.RecordsAffected > 0)
                 w.Bytes(Done(doneToken, (ushort)(reader.RecordsAffected >= 0 ? 0x11 : 0x01), Math.Max(reader.RecordsAffected, 0)));
+        }
+        catch (SqliteException e) when (e.SqliteExtendedErrorCode == 275) // SQLITE_CONSTRAINT_CHECK, from Columns
+        {
+            return Error(new SqlError(8114, "Error converting data type nvarchar to " + Regex.Match(e.Message, @"failed: (\w+)").Groups[1].Value + "."), rpc);
         }
         catch (Exception e) when (e is not IOException)
         {
