@@ -37,6 +37,7 @@ static class Sql
         sql = Regex.Replace(sql, @"\bINSERT\s+(?!INTO\b)", "INSERT INTO ", RegexOptions.IgnoreCase);
         sql = Regex.Replace(sql, @"\bint\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)", "INTEGER", RegexOptions.IgnoreCase);
         sql = Regex.Replace(sql, @"\(\s*max\s*\)", "", RegexOptions.IgnoreCase);
+        sql = Regex.Replace(sql, @"@@IDENTITY|\bSCOPE_IDENTITY\s*\(\s*\)", "last_insert_rowid()", RegexOptions.IgnoreCase);
         sql = Regex.Replace(sql, @"\bCREATE\s+TABLE\s+(\w+)[^;]*", table => Columns(table.Groups[1].Value, table.Value), RegexOptions.IgnoreCase);
         Match top = Regex.Match(sql, @"\bTOP\s*(\(\s*(\d+)\s*\)|(\d+))", RegexOptions.IgnoreCase);
         if (top.Success)
@@ -48,16 +49,18 @@ static class Sql
     }
 
     /// <summary>
-    /// Types a table's columns as SQL Server does: text compares and sorts without regard to case; a value that
-    /// does not convert to a numeric or datetime column is refused, and a blank one stores 0 in a numeric column.
+    /// Types a table's columns as SQL Server does: text compares and sorts without regard to case, and text longer
+    /// than its column is refused; a value that does not convert to a numeric or datetime column is refused, and a
+    /// blank one stores 0 in a numeric column.
     /// </summary>
     static string Columns(string table, string create)
     {
         var triggers = new StringBuilder();
-        string columns = Regex.Replace(create, @"(?<=[(,]\s*)(\w+)\s+(\w+)(\s*\(\s*\d+\s*\))?", column =>
+        string columns = Regex.Replace(create, @"(?<=[(,]\s*)(\w+)\s+(\w+)(\s*\(\s*(\d+)\s*\))?", column =>
         {
             string name = column.Groups[1].Value, type = column.Groups[2].Value.ToLowerInvariant();
-            if (type.EndsWith("char")) return column.Value + " COLLATE NOCASE";
+            if (type.EndsWith("char"))
+                return column.Value + " COLLATE NOCASE" + (column.Groups[4].Success ? $" CONSTRAINT [truncated] CHECK (length({name}) <= {column.Groups[4].Value})" : "");
             if (type == "datetime") return $"{column.Value} CONSTRAINT [{type}] CHECK ({name} IS NULL OR julianday({name}) IS NOT NULL)";
             if (type is not ("int" or "bigint" or "float" or "real" or "bit")) return column.Value;
             foreach (string change in new[] { "INSERT", "UPDATE OF " + name })
@@ -301,7 +304,10 @@ class Session(TcpClient client, string connectionString)
         }
         catch (SqliteException e) when (e.SqliteExtendedErrorCode == 275) // SQLITE_CONSTRAINT_CHECK, from Columns
         {
-            return Error(new SqlError(8114, "Error converting data type nvarchar to " + Regex.Match(e.Message, @"failed: (\w+)").Groups[1].Value + "."), rpc);
+            string constraint = Regex.Match(e.Message, @"failed: (\w+)").Groups[1].Value;
+            return Error(constraint == "truncated"
+                ? new SqlError(8152, "String or binary data would be truncated.")
+                : new SqlError(8114, "Error converting data type nvarchar to " + constraint + "."), rpc);
         }
         catch (Exception e) when (e is not IOException)
         {
