@@ -38,6 +38,7 @@ namespace WebScriptingStartup
             {
                 lblmsg.Text = "Error: " + ex.Message;
                 conn.Close();
+                return;
             }
             conn.Close();
             Response.Redirect("GPProductReview.aspx");

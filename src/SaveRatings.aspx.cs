@@ -11,7 +11,7 @@ namespace WebScriptingStartup
         protected void Page_Load(object sender, EventArgs e)
         {
             float score = Convert.ToSingle(Request.Params["Score"]);
-            int item = Convert.ToInt16(Request.Params["Item"]);
+            int item = Convert.ToInt32(Request.Params["Item"]);
             string userid = User.Identity.GetUserId();
 
             if((score !=0)&&(item>=5)&&(!string.IsNullOrEmpty(userid)))

@@ -12,7 +12,7 @@ namespace WebScriptingStartup
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["dorledorConnectionString"].ConnectionString);
+            using System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["dorledorConnectionString"].ConnectionString);
             conn.Open();
 
             int id = getIdForProduct();
@@ -21,10 +21,10 @@ namespace WebScriptingStartup
             command.Parameters.AddWithValue("@Id", id);
             System.Data.SqlClient.SqlDataReader reader = command.ExecuteReader();
 
-            reader.Read();
-
-
-            tbEditPrice.Text = reader["Price"].ToString();
+            if (reader.Read())
+            {
+                tbEditPrice.Text = reader["Price"].ToString();
+            }
             reader.Close();
             conn.Close();
         }
@@ -46,9 +46,9 @@ namespace WebScriptingStartup
                 }
                 else
                 {
-                    int item = Convert.ToInt16(Request["ProdId"]);
+                    int item = Convert.ToInt32(Request["ProdId"]);
                     string userid = User.Identity.GetUserId();
-                    System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["dorledorConnectionString"].ConnectionString);
+                    using System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["dorledorConnectionString"].ConnectionString);
                     conn.Open();
 
                     System.Data.SqlClient.SqlCommand command = new System.Data.SqlClient.SqlCommand("DELETE FROM Ratings WHERE fk_User = @fk_User AND fk_Product = @item", conn);
@@ -69,6 +69,7 @@ namespace WebScriptingStartup
                     catch (Exception ex)
                     {
                         lblmsg.Text = ex.ToString();
+                        return;
                     }
                     conn.Close();
 

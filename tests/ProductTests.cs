@@ -4,11 +4,11 @@ namespace WebScriptingStartup.Tests;
 
 public class ProductTests
 {
-    /// <summary>Adds a guinea-pig product through GPProductReview; returns its name and id.</summary>
-    private static async Task<(string Name, string Id)> AddGuineaPigProduct(Browser browser, string price = "12.5")
+    /// <summary>Adds a product through the animal's ProductReview page (guinea pig unless told); returns its name and id.</summary>
+    private static async Task<(string Name, string Id)> AddProduct(Browser browser, string price = "12.5", string animal = "GP")
     {
         string name = "Product " + Browser.UniqueName(8);
-        await browser.Get("GPProductReview.aspx");
+        await browser.Get($"{animal}ProductReview.aspx");
         string page = await browser.Post("insertButton", new()
         {
             ["tbInsertProdName"] = name, ["tbInsertSupplier"] = "Test shop", ["tbInsertPrice"] = price, ["tbInsertPicture"] = "",
@@ -22,7 +22,7 @@ public class ProductTests
     public async Task AProductAddedIsListedForItsAnimalOnly()
     {
         var (browser, _) = await AccountTests.Register();
-        var (name, id) = await AddGuineaPigProduct(browser);
+        var (name, id) = await AddProduct(browser);
         Assert.NotEqual("", id);
         Assert.DoesNotContain(name, await browser.Get("GerbProductReview.aspx"));
         Assert.DoesNotContain("insertButton", await new Browser().Get("GPProductReview.aspx"));
@@ -32,8 +32,12 @@ public class ProductTests
     public async Task APriceThatIsNotANumberIsRefused()
     {
         var (browser, _) = await AccountTests.Register();
-        var (name, _) = await AddGuineaPigProduct(browser, "abc");
-        Assert.DoesNotContain(name, browser.Html);
+        foreach (string animal in new[] { "GP", "Gerb" })
+        {
+            var (name, _) = await AddProduct(browser, "abc", animal);
+            Assert.Contains("Error: Error converting data type nvarchar to float.", browser.Html);
+            Assert.DoesNotContain(name, await browser.Get($"{animal}ProductReview.aspx"));
+        }
         Assert.Contains("Hay rack", await new Browser().Get("GPProductReview.aspx"));
     }
 
@@ -41,7 +45,7 @@ public class ProductTests
     public async Task StarsSaveTheUsersRatingOnlyWhenSignedIn()
     {
         var (browser, _) = await AccountTests.Register();
-        var (_, id) = await AddGuineaPigProduct(browser);
+        var (_, id) = await AddProduct(browser);
         Assert.Contains("star-rating.js", browser.Html);
 
         await browser.Get($"SaveRatings.aspx?Score=2&Item={id}");
@@ -57,7 +61,7 @@ public class ProductTests
     public async Task TheEditPageSignsInThenSavesARatingFrom1To5()
     {
         var (owner, email) = await AccountTests.Register();
-        var (_, id) = await AddGuineaPigProduct(owner);
+        var (_, id) = await AddProduct(owner);
 
         var browser = new Browser();
         await browser.Get($"Members/editGPProduct.aspx?ProdId={id}");
