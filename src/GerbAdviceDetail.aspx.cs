@@ -24,7 +24,7 @@ namespace WebScriptingStartup
         /// </summary>
         protected void btnCommentSubmit_Click(object sender, EventArgs e)
         {
-            SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["dbas15aicConnectionString"].ConnectionString);
+            using SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["dbas15aicConnectionString"].ConnectionString);
             conn.Open();
 
             SqlCommand insComment = new SqlCommand("insert into Comments(ComAuthor, Comment, Date, Animal) values(@ComAuthor, @Comment, @Date, @Animal)", conn);
@@ -37,8 +37,8 @@ namespace WebScriptingStartup
             insComment.Parameters.AddWithValue("@Animal", animal);
             insComment.ExecuteNonQuery();
 
-            // The comment must already be inserted here, because its id is taken as the highest Id
-            // in Comments.
+            // The comment must already be inserted here, because its id is the last identity this
+            // connection made.
             int newCommentId = getLastIdForComment(conn);
             // The article id comes from the query string, so it matches the id used in the
             // redirect below.
@@ -70,18 +70,17 @@ namespace WebScriptingStartup
         }
 
         /// <summary>
-        /// Returns the largest Id in Comments, which the caller treats as the id of the row it has
-        /// just inserted.
+        /// Returns the Id of the comment that this connection has just inserted.
         /// </summary>
         protected int getLastIdForComment(SqlConnection conn)
         {
-            SqlCommand cmd = new SqlCommand("SELECT Top 1 Id FROM Comments ORDER BY Id DESC", conn);
+            SqlCommand cmd = new SqlCommand("SELECT @@IDENTITY AS Id", conn);
 
             SqlDataReader dr = cmd.ExecuteReader();
             //read one field - last id
             dr.Read();
 
-            Int16 id = Convert.ToInt16(dr["Id"]);
+            int id = Convert.ToInt32(dr["Id"]);
             //close reader
             dr.Close();
 
@@ -114,9 +113,6 @@ namespace WebScriptingStartup
         {
             //Create database connection
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["dbas15aicConnectionString"].ConnectionString);
-
-            //Create the insert sql command with paramereterisation (to prevent sql injection)
-            SqlCommand cmdInsert = new SqlCommand("insert into Articles(Title, Author, Date, Body, JPG, Animal) values(@Title, @Author, @Date, @Body, @JPG, @Animal)", conn);
 
             int adviceId = getIdForAdvice();
 
@@ -174,17 +170,6 @@ namespace WebScriptingStartup
                 }
                 conn.Close();
             }
-            //Execute the insert command
-            try
-            {
-                conn.Open();
-                cmdInsert.ExecuteNonQuery();
-            }
-            catch (Exception E)
-            {
-                lblmsg.Text = "Error: " + E.Message;
-                conn.Close();
-            }
             Response.Redirect("GerbAdviceDetail.aspx?AdviceId=" + adviceId);
         }
 
@@ -203,7 +188,7 @@ namespace WebScriptingStartup
             if (dr.HasRows)
             {
                 dr.Read();
-                tagId = Convert.ToInt16(dr["Id"]);
+                tagId = Convert.ToInt32(dr["Id"]);
             }
             dr.Close();
 
@@ -238,8 +223,7 @@ namespace WebScriptingStartup
         }
 
         /// <summary>
-        /// Inserts a gerbil tag and returns its id, taken as the highest Id in Tags right after the
-        /// insert.
+        /// Inserts a gerbil tag and returns the id that the insert gave it.
         /// </summary>
         protected int addTagToDB(string tag, SqlConnection conn)
         {
@@ -251,13 +235,13 @@ namespace WebScriptingStartup
 
             //Get tag Id
 
-            SqlCommand cmd = new SqlCommand("SELECT Top 1 Id FROM Tags ORDER BY Id DESC", conn);
+            SqlCommand cmd = new SqlCommand("SELECT @@IDENTITY AS Id", conn);
 
             SqlDataReader dr = cmd.ExecuteReader();
             //read one field - last id
             dr.Read();
 
-            Int16 id = Convert.ToInt16(dr["Id"]);
+            int id = Convert.ToInt32(dr["Id"]);
             //close reader
             dr.Close();
 
