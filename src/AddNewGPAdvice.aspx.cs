@@ -13,6 +13,9 @@ namespace WebScriptingStartup
 
         }
 
+        //The advice and its tags are written in one transaction: a refused tag or a failed insert saves none of them.
+        System.Data.SqlClient.SqlTransaction transaction;
+
         protected void btnAdviceSubmit_Click(object sender, EventArgs e)
         {
 
@@ -25,13 +28,20 @@ namespace WebScriptingStartup
                     lblmsg.Text = "Please choose a picture file";
                     return;
                 }
+                //A picture of another advice with the same name is kept: this one gets a name of its own.
+                if (System.IO.File.Exists(saveLocation))
+                {
+                    fn = Guid.NewGuid().ToString("N") + fn;
+                    saveLocation = Server.MapPath("~/Files") + "/" + fn;
+                }
                 fuAdvicePic.SaveAs(saveLocation);
             }
 
-            System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["dorledorConnectionString"].ConnectionString);
+            using System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["dorledorConnectionString"].ConnectionString);
             conn.Open();
+            transaction = conn.BeginTransaction();
 
-            System.Data.SqlClient.SqlCommand command = new System.Data.SqlClient.SqlCommand("insert into Articles(Title, Author, Date, Body, JPG, Animal) values(@Title, @Author, @Date, @Body, @JPG, @Animal)", conn);
+            System.Data.SqlClient.SqlCommand command = new System.Data.SqlClient.SqlCommand("insert into Articles(Title, Author, Date, Body, JPG, Animal) values(@Title, @Author, @Date, @Body, @JPG, @Animal); SELECT SCOPE_IDENTITY()", conn, transaction);
             string gpig = "Guinea Pig";
             command.Parameters.AddWithValue("@Title", tbAdviceTitle.Text);
             command.Parameters.AddWithValue("@Author", User.Identity.Name);
@@ -40,7 +50,19 @@ namespace WebScriptingStartup
             command.Parameters.AddWithValue("@JPG", "Files/" + fn);
             command.Parameters.AddWithValue("@Animal", gpig);
 
-            conn.Close();
+            //The advice is inserted first, so that its tags are connected to the id it gets.
+            int adviceId;
+            try
+            {
+                adviceId = Convert.ToInt32(command.ExecuteScalar());
+            }
+
+            catch (Exception ex)
+            {
+                lblmsg.Text = "Error: " + ex.Message;
+                conn.Close();
+                return;
+            }
 
             //Add user's own tags to database's tags database
             string[] tags = tbAddNewTag.Text.Split(new string[] { ", ", "," }, StringSplitOptions.None);
@@ -68,11 +90,9 @@ namespace WebScriptingStartup
                 }
                 else
                 {
-                    conn.Open();
                     if (lowerTag.Length > 0)
                     {
                         int id = getIdForTag(lowerTag, conn);
-                        int adviceId = getNextAdviceId(conn);
                         if (id > 0)
                         {
                             connectTagAndAdvice(id, adviceId, conn);
@@ -83,36 +103,22 @@ namespace WebScriptingStartup
                             connectTagAndAdvice(tagId, adviceId, conn);
                         }
                     }
-                    conn.Close();
                 }
             }
 
             //Add the selected tags to the Junction Database
             for (int i = 0; i < cbTags.Items.Count; i++)
             {
-                conn.Open();
                 if (cbTags.Items[i].Selected)
                 {
-                    int tagId = Convert.ToInt16(cbTags.Items[i].Value);
-                    int adviceId = getNextAdviceId(conn);
+                    int tagId = Convert.ToInt32(cbTags.Items[i].Value);
 
                     connectTagAndAdvice(tagId, adviceId, conn);
 
                 }
-                conn.Close();
             }
 
-            try
-            {
-                conn.Open();
-                command.ExecuteNonQuery();
-            }
-
-            catch (Exception ex)
-            {
-                lblmsg.Text = "Error: " + ex.Message;
-                conn.Close();
-            }
+            transaction.Commit();
             conn.Close();
             Response.Redirect("../GPCareAdvice.aspx");
         }
@@ -129,7 +135,7 @@ namespace WebScriptingStartup
             int tagId = -1;
 
             //Use the TagName to check the id for the specified tag.
-            System.Data.SqlClient.SqlCommand command = new System.Data.SqlClient.SqlCommand("SELECT Id from Tags WHERE TagName=@TagName", conn);
+            System.Data.SqlClient.SqlCommand command = new System.Data.SqlClient.SqlCommand("SELECT Id from Tags WHERE TagName=@TagName", conn, transaction);
             command.Parameters.AddWithValue("@TagName", tagName);
             System.Data.SqlClient.SqlDataReader reader = command.ExecuteReader();
 
@@ -138,7 +144,7 @@ namespace WebScriptingStartup
             if(reader.HasRows)
             {
                 reader.Read();
-                tagId = Convert.ToInt16(reader["Id"]);
+                tagId = Convert.ToInt32(reader["Id"]);
             }
 
             reader.Close();
@@ -151,7 +157,7 @@ namespace WebScriptingStartup
         //Connect the specified tag with the specified Advice
         protected void connectTagAndAdvice(int tagId, int adviceId, System.Data.SqlClient.SqlConnection conn)
         {
-            System.Data.SqlClient.SqlCommand adviceCommand = new System.Data.SqlClient.SqlCommand("INSERT into TagAdviceJunction (Tag_FKid, Advice_FKid) VALUES (@Tag_FKid, @Advice_FKid)", conn);
+            System.Data.SqlClient.SqlCommand adviceCommand = new System.Data.SqlClient.SqlCommand("INSERT into TagAdviceJunction (Tag_FKid, Advice_FKid) VALUES (@Tag_FKid, @Advice_FKid)", conn, transaction);
             adviceCommand.Parameters.AddWithValue("@Tag_FKid", tagId);
             adviceCommand.Parameters.AddWithValue("@Advice_FKid", adviceId);
             adviceCommand.ExecuteNonQuery();
@@ -173,15 +179,15 @@ namespace WebScriptingStartup
         protected int addTagToDB(string tag, System.Data.SqlClient.SqlConnection conn)
         {
             string ani = "Guinea Pig";
-            System.Data.SqlClient.SqlCommand addTagToDBcommand = new System.Data.SqlClient.SqlCommand("INSERT into Tags (tagName, Animal) VALUES (@tagName, @Animal)", conn);
+            System.Data.SqlClient.SqlCommand addTagToDBcommand = new System.Data.SqlClient.SqlCommand("INSERT into Tags (tagName, Animal) VALUES (@tagName, @Animal)", conn, transaction);
             addTagToDBcommand.Parameters.AddWithValue("@tagName", tag);
             addTagToDBcommand.Parameters.AddWithValue("@Animal", ani);
             addTagToDBcommand.ExecuteNonQuery();
 
-            System.Data.SqlClient.SqlCommand recentAddedTagIdCommand = new System.Data.SqlClient.SqlCommand("SELECT Top 1 Id FROM Tags ORDER BY Id DESC", conn);
+            System.Data.SqlClient.SqlCommand recentAddedTagIdCommand = new System.Data.SqlClient.SqlCommand("SELECT @@IDENTITY AS Id", conn, transaction);
             System.Data.SqlClient.SqlDataReader reader = recentAddedTagIdCommand.ExecuteReader();
             reader.Read();
-            Int16 id = Convert.ToInt16(reader["Id"]);
+            int id = Convert.ToInt32(reader["Id"]);
             reader.Close();
 
             return id;

@@ -2,7 +2,7 @@ using System.Net;
 using System.Net.Http.Headers;
 using System.Text.RegularExpressions;
 
-// The site takes the highest Id as the row it has just inserted, so tests must not write at the same time.
+// Tests run one at a time; a test that needs writes at the same time makes them itself.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace WebScriptingStartup.Tests;

@@ -2,8 +2,7 @@ using System.Text.RegularExpressions;
 
 namespace WebScriptingStartup.Tests;
 
-/// <summary>Guinea pig and gerbil advice. One class, so that no two articles are added at once:
-/// the add pages link tags to the next article id before the article is inserted.</summary>
+/// <summary>Guinea pig and gerbil advice.</summary>
 public class CareAdviceTests
 {
     private static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
@@ -39,16 +38,50 @@ public class CareAdviceTests
         Assert.Equal(Png, await new HttpClient().GetByteArrayAsync($"http://127.0.0.1:8080/Files/{picture}"));
         foreach (string tag in new[] { "health", newTag })
             Assert.Contains(title, await browser.Get(Link(detail, "GPAdviceByTag.aspx", tag)));
+
+        // A picture of the same name for another article leaves this one's picture as it was.
+        byte[] other = [.. Png, 0];
+        list = await AddAdvice(browser, "GP", title + " again", "", [], ("fuAdvicePic", picture, other));
+        Assert.Equal(Png, await new HttpClient().GetByteArrayAsync($"http://127.0.0.1:8080/Files/{picture}"));
+        string src = Regex.Match(await browser.Get(Link(list, "GPAdviceDetail.aspx", title + " again")), "src=\"(Files/[^\"]+)\"").Groups[1].Value;
+        Assert.Equal(other, await new HttpClient().GetByteArrayAsync($"http://127.0.0.1:8080/{src}"));
+    }
+
+    [Theory]
+    [InlineData("GP")]
+    [InlineData("Gerb")]
+    public async Task AnArticleWithAWrongPictureTagOrTitleIsRefusedWithNoneOfItsTags(string animal)
+    {
+        var (browser, _) = await AccountTests.Register();
+        string title = "Advice " + Browser.UniqueName(8), tag = Browser.UniqueName(8), otherTag = Browser.UniqueName(8);
+        Assert.Contains("Please choose a picture file", await AddAdvice(browser, animal, title, "", [], ("fuAdvicePic", "notes.txt", "text"u8.ToArray())));
+        Assert.Contains("Please add a tag with 3 or more characters", await AddAdvice(browser, animal, title, $"{tag}, ab", [], null));
+        Assert.Contains("Error: String or binary data would be truncated.", await AddAdvice(browser, animal, new string('x', 201), otherTag, [], null));
+        Assert.DoesNotContain(title, await browser.Get($"{animal}CareAdvice.aspx"));
+
+        // The refused articles' tags are linked to no article, not to the next one added.
+        string list = await AddAdvice(browser, animal, title, "", [], null);
+        string detail = await browser.Get(Link(list, $"{animal}AdviceDetail.aspx", title));
+        Assert.DoesNotContain(tag, detail);
+        Assert.DoesNotContain(otherTag, detail);
     }
 
     [Fact]
-    public async Task AnArticleWithAWrongPictureOrTagIsRefused()
+    public async Task ArticlesAddedAtOnceKeepTheirOwnTags()
     {
-        var (browser, _) = await AccountTests.Register();
-        string title = "Advice " + Browser.UniqueName(8);
-        Assert.Contains("Please choose a picture file", await AddAdvice(browser, "GP", title, "", [], ("fuAdvicePic", "notes.txt", "text"u8.ToArray())));
-        Assert.Contains("Please add a tag with 3 or more characters", await AddAdvice(browser, "GP", title, "ab", [], null));
-        Assert.DoesNotContain(title, await browser.Get("GPCareAdvice.aspx"));
+        var writers = new List<(Browser Browser, string Animal, string Title, string Tag)>();
+        foreach (string animal in new[] { "GP", "Gerb", "GP", "Gerb" })
+        {
+            var (browser, _) = await AccountTests.Register();
+            await browser.Get($"Members/AddNew{animal}Advice.aspx");
+            writers.Add((browser, animal, "Advice " + Browser.UniqueName(8), Browser.UniqueName(8)));
+        }
+        await Task.WhenAll(writers.Select(w => w.Browser.Post("btnAdviceSubmit", new() { ["tbAdviceTitle"] = w.Title, ["tbAdviceText"] = "Advice text.", ["tbAddNewTag"] = w.Tag })));
+        foreach (var w in writers)
+        {
+            string detail = await w.Browser.Get(Link(w.Browser.Html, $"{w.Animal}AdviceDetail.aspx", w.Title));
+            Assert.Equal([w.Tag], writers.Select(o => o.Tag).Where(detail.Contains));
+        }
     }
 
     [Fact]
