@@ -39,8 +39,8 @@ namespace WebScriptingStartup
         {
             if (IsPostBack && tbEditRating.Text.Length > 0)
             {
-                float newRating = Convert.ToSingle(tbEditRating.Text);
-                if (newRating < 1 || newRating > 5)
+                float newRating;
+                if (!float.TryParse(tbEditRating.Text, out newRating) || newRating < 1 || newRating > 5)
                 {
                     lblmsg.Text = "Rating must be from 1 to 5";
                 }

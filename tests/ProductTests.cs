@@ -71,6 +71,7 @@ public class ProductTests
         Assert.Contains("value=\"12.5\"", browser.Html);
 
         Assert.Contains("Rating must be from 1 to 5", await browser.Post("editButton", new() { ["tbEditRating"] = "7" }));
+        Assert.Contains("Rating must be from 1 to 5", await browser.Post("editButton", new() { ["tbEditRating"] = "five" }));
         Assert.Contains("Add a number from 1 to 5", await browser.Post("editButton", new() { ["tbEditRating"] = "" }));
         string page = await browser.Post("editButton", new() { ["tbEditRating"] = "4" });
         Assert.Equal("/GPProductReview.aspx", browser.Url.AbsolutePath);
