@@ -94,7 +94,7 @@ namespace WebScriptingStartup
         protected int getIdForAdvice()
         {
             //Get the ID of the article being viewed so that we can add links
-            return int.Parse(System.Web.HttpContext.Current.Request.Url.Query.ToString().Remove(0, 10));
+            return int.Parse(System.Web.HttpContext.Current.Request.Url.Query.Remove(0, 10));
         }
 
         protected void connectCommentAndAdvice(int commentId, int adviceId, SqlConnection conn)

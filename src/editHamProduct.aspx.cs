@@ -31,8 +31,7 @@ namespace WebScriptingStartup
 
         protected int getIdForProduct()
         {
-            int id = int.Parse((HttpContext.Current.Request.Url.Query).ToString().Remove(0, 8));
-            return id;
+            return int.Parse(HttpContext.Current.Request.Url.Query.Remove(0, 8));
         }
 
         protected void editButton_Click(object sender, EventArgs e)
