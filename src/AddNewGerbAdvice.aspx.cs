@@ -164,18 +164,6 @@ namespace WebScriptingStartup
             adviceCommand.ExecuteNonQuery();
         }
 
-        //Get the next advice id for the database, usefull when the specified tag will need to connect to the new advice row.
-        protected int getNextAdviceId(System.Data.SqlClient.SqlConnection conn)
-        {
-            System.Data.SqlClient.SqlCommand command = new System.Data.SqlClient.SqlCommand("SELECT Top 1 Id FROM Articles ORDER BY Id DESC", conn);
-            System.Data.SqlClient.SqlDataReader reader = command.ExecuteReader();
-            reader.Read();
-            int id = Convert.ToInt16(reader["Id"]) + 1;
-            reader.Close();
-
-            return id;
-        }
-
         //Function only called when a user's own tag needs to be added to the tag database, returns the id of the user's tag.
         protected int addTagToDB(string tag, System.Data.SqlClient.SqlConnection conn)
         {
